@@ -1,4 +1,6 @@
 using System;
+using System.Runtime.InteropServices;
+using native_exception_ptr = std._Exception_ptr;
 
 namespace dotnet_connector
 {
@@ -133,6 +135,16 @@ namespace dotnet_connector
 		{
 			// Clears only the delete-on-dispose bit; the const, volatile and managed bits stay.
 			m_state &= ~c_delete_on_dispose;
+		}
+
+		/// <summary>
+		/// Frees claimed, unmanaged memory, then disconnects.
+		/// </summary>
+		private unsafe void DestroyNative()
+		{
+			if (DeleteOnDispose && !IsManaged)
+				Marshal.FreeHGlobal((IntPtr)m_ptr);
+			Disconnect();
 		}
 
 		protected virtual void Dispose(bool disposing)
