@@ -22,6 +22,20 @@ namespace dotnet_connector
 		private const sbyte c_managed = 8;
 
 		/// <summary>
+		/// Wraps the pointer with its qualifiers; delete-on-dispose stays Claim's to set.
+		/// </summary>
+		public unsafe NativeObject(void* ptr, bool isConst, bool isVolatile, bool isManaged)
+		{
+			m_ptr = ptr;
+			if (isConst)
+				m_state |= c_const;
+			if (isVolatile)
+				m_state |= c_volatile;
+			if (isManaged)
+				m_state |= c_managed;
+		}
+
+		/// <summary>
 		/// Plain access requires that neither the const nor the volatile flag is set.
 		/// </summary>
 		public unsafe void* Pointer
