@@ -1,6 +1,6 @@
 // Stand-in for the native C++ runtime that the module calls on Windows: std::exception_ptr's
-// assignment, destructor and deleting destructor. An exception_ptr's 8 bytes hold a GCHandle
-// (as IntPtr) to the exception that it refers to; zero is the empty exception_ptr.
+// assignment, destructor and deleting destructor, and std::current_exception. An exception_ptr's
+// 8 bytes hold a GCHandle (as IntPtr) to the exception that it refers to; zero is the empty one.
 using System;
 using System.Runtime.InteropServices;
 using std;
@@ -28,6 +28,15 @@ internal static class NativeInterop
 		*(IntPtr*)target = IntPtr.Zero;
 		if (held != IntPtr.Zero)
 			GCHandle.FromIntPtr(held).Free();
+	}
+
+	/// <summary>
+	/// Makes the target refer to the exception, as std::current_exception() does in a native catch block.
+	/// </summary>
+	public static unsafe void CurrentExceptionPtr(_Exception_ptr* target, Exception exception)
+	{
+		DestroyExceptionPtr(target);
+		*(IntPtr*)target = GCHandle.ToIntPtr(GCHandle.Alloc(exception));
 	}
 
 	/// <summary>

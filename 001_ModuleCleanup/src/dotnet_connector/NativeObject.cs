@@ -183,6 +183,16 @@ namespace dotnet_connector
 	{
 		private unsafe native_exception_ptr* m_exception;
 
+		/// <summary>
+		/// Keeps a copy of its own, as new std::exception_ptr(*exception) does in native code.
+		/// </summary>
+		internal unsafe NativeException(native_exception_ptr* exception)
+		{
+			m_exception = (native_exception_ptr*)Marshal.AllocHGlobal(sizeof(native_exception_ptr));
+			*m_exception = new native_exception_ptr();
+			native_exception_ptr.op_Assign(m_exception, exception);
+		}
+
 		private unsafe void ReleaseException()
 		{
 			if (m_exception != null)
