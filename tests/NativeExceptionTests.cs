@@ -35,5 +35,6 @@ public unsafe class NativeExceptionTests
 		native.Dispose();
 		Collect();
 		Assert.False(watched.IsAlive);
+		native.Dispose();
 	}
 }

@@ -196,7 +196,10 @@ namespace dotnet_connector
 		private unsafe void ReleaseException()
 		{
 			if (m_exception != null)
+			{
 				NativeInterop.DeleteNativeExceptionPtr(m_exception, 1u);
+				m_exception = null;
+			}
 		}
 
 		protected virtual void Dispose(bool disposing)
