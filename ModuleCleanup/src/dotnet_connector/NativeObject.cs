@@ -1,6 +1,6 @@
 using System;
 using System.Runtime.InteropServices;
-using native_exception_ptr = std._Exception_ptr;
+using std;
 
 namespace dotnet_connector
 {
@@ -181,16 +181,16 @@ namespace dotnet_connector
 	/// </summary>
 	public class NativeException : Exception, IDisposable
 	{
-		private unsafe native_exception_ptr* m_exception;
+		private unsafe _Exception_ptr* m_exception;
 
 		/// <summary>
 		/// Keeps a copy of its own, as new std::exception_ptr(*exception) does in native code.
 		/// </summary>
-		internal unsafe NativeException(native_exception_ptr* exception)
+		internal unsafe NativeException(_Exception_ptr* exception)
 		{
-			m_exception = (native_exception_ptr*)Marshal.AllocHGlobal(sizeof(native_exception_ptr));
-			*m_exception = new native_exception_ptr();
-			native_exception_ptr.op_Assign(m_exception, exception);
+			m_exception = (_Exception_ptr*)Marshal.AllocHGlobal(sizeof(_Exception_ptr));
+			*m_exception = new _Exception_ptr();
+			_Exception_ptr.op_Assign(m_exception, exception);
 		}
 
 		private unsafe void ReleaseException()
