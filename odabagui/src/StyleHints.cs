@@ -1,6 +1,6 @@
 namespace odabagui
 {
-   public enum StyleHints
+  public enum StyleHints
   {
     System = 8,
     
